@@ -1,0 +1,223 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Moon
+{
+	public static class CrossSceneReference
+	{
+		private static readonly Dictionary<CrossSceneReferenceId, UnityEngine.Object> s_loadedCrossSceneObjects;
+		
+		public static void AddCrossSceneObject(CrossSceneReferenceId referenceId, UnityEngine.Object crossSceneObject)
+		{
+		}
+		
+		public static void RemoveCrossSceneObject(CrossSceneReferenceId referenceId)
+		{
+		}
+		
+		public static bool TryGetCrossSceneReference(CrossSceneReferenceId referenceId, out UnityEngine.Object crossSceneObject)
+		{
+			crossSceneObject = null;
+			return false;
+		}
+		
+		public static bool IsObjectWithGuidLoaded(CrossSceneReferenceId referenceId)
+		{
+			return false;
+		}
+	}
+	
+	public class CrossSceneReferenceExportData : UnityEngine.MonoBehaviour
+	{
+		[SerializeField]
+		private CrossSceneReferenceId m_crossSceneReferenceId;
+		
+		[SerializeField]
+		private UnityEngine.Object m_objectRef;
+		
+		public CrossSceneReferenceId CrossSceneReferenceId => m_crossSceneReferenceId;
+		
+		public UnityEngine.Object ObjectRef => m_objectRef;
+	}
+	
+	[ExecuteInEditMode]
+	public class CrossSceneReferenceExportRegistry : UnityEngine.MonoBehaviour
+	{
+		private bool m_objectsNeedToBeRemoved;
+		
+		public System.Collections.Generic.List<CrossSceneReferenceExportData> ExportedObjects { get; private set; }
+		
+		public void ExposeCrossSceneObjectsIfNeeded()
+		{
+		}
+		
+		public void RefreshExposedObjects()
+		{
+		}
+		
+		private void Awake()
+		{
+		}
+		
+		private void OnDestroy()
+		{
+		}
+		
+		public void RemoveAllCrossSceneObjects()
+		{
+		}
+		
+		private void RemoveCrossSceneObjectsifNeeded()
+		{
+		}
+	}
+	
+	[Serializable]
+	public struct CrossSceneReferenceId : IEquatable<CrossSceneReferenceId>
+	{
+		[SerializeField]
+		private int m_sceneGuidA;
+		
+		[SerializeField]
+		private int m_sceneGuidB;
+		
+		[SerializeField]
+		private int m_sceneGuidC;
+		
+		[SerializeField]
+		private int m_sceneGuidD;
+		
+		[SerializeField]
+		private int m_objectId;
+		
+		private static readonly System.Collections.Generic.IEqualityComparer<CrossSceneReferenceId> CrossSceneReferenceIdComparerInstance;
+		
+		public int ObjectId => m_objectId;
+		
+		public bool IsFromSameScene(CrossSceneReferenceId other)
+		{
+			return false;
+		}
+		
+		public CrossSceneReferenceId(string sceneGuidString, int objectId)
+		{
+			this = default(CrossSceneReferenceId);
+		}
+		
+		public bool Equals(CrossSceneReferenceId other)
+		{
+			return false;
+		}
+		
+		public override bool Equals(object? obj)
+		{
+			return false;
+		}
+		
+		public override int GetHashCode()
+		{
+			return 0;
+		}
+		
+		public static bool operator ==(CrossSceneReferenceId left, CrossSceneReferenceId right)
+		{
+			return false;
+		}
+		
+		public static bool operator !=(CrossSceneReferenceId left, CrossSceneReferenceId right)
+		{
+			return false;
+		}
+		
+		private sealed class CrossSceneReferenceIdEqualityComparer : System.Collections.Generic.IEqualityComparer<CrossSceneReferenceId>
+		{
+			public bool Equals(CrossSceneReferenceId x, CrossSceneReferenceId y)
+			{
+				return false;
+			}
+			
+			public int GetHashCode(CrossSceneReferenceId obj)
+			{
+				return 0;
+			}
+		}
+		
+		public static System.Collections.Generic.IEqualityComparer<CrossSceneReferenceId> CrossSceneReferenceIdComparer => CrossSceneReferenceIdComparerInstance;
+	}
+	
+	public class CrossSceneReferenceImportData : UnityEngine.MonoBehaviour
+	{
+		[SerializeField]
+		private CrossSceneReferenceId m_crossSceneReferenceId;
+		
+		public CrossSceneReferenceId CrossSceneReferenceId => m_crossSceneReferenceId;
+	}
+	
+	[ExecuteInEditMode]
+	public class CrossSceneReferenceImportRegistry : UnityEngine.MonoBehaviour
+	{
+		public System.Collections.Generic.List<CrossSceneReferenceImportData> ImportedObjects { get; private set; }
+		
+		private void Awake()
+		{
+		}
+		
+		public void RefreshImportedObjects()
+		{
+		}
+	}
+	
+	public interface ICrossSceneReferenceHelper
+	{
+		bool AreScenesDifferent(UnityEngine.GameObject left, UnityEngine.GameObject right);
+		
+		T FindComponentInSceneOfTargetObject<T>(UnityEngine.GameObject gameObject) where T : UnityEngine.Component;
+		
+		T AddComponentToSceneRootOfTargetObject<T>(UnityEngine.GameObject gameObject) where T : UnityEngine.Component;
+		
+		void SaveScenes(params UnityEngine.GameObject[] gameObjects);
+		
+		string GetSceneName(UnityEngine.GameObject gameObject);
+		
+		string GetGuid(UnityEngine.GameObject gameObject);
+	}
+}
+
+namespace System.Diagnostics.CodeAnalysis
+{
+	[AttributeUsage(AttributeTargets.Method | AttributeTargets.Property, Inherited = false, AllowMultiple = true)]
+	internal sealed class MemberNotNullAttribute : Attribute
+	{
+		public string[] Members { get; }
+	}
+	
+	[AttributeUsage(AttributeTargets.Method | AttributeTargets.Property, Inherited = false, AllowMultiple = true)]
+	internal sealed class MemberNotNullWhenAttribute : Attribute
+	{
+		public bool ReturnValue { get; }
+		
+		public string[] Members { get; }
+	}
+}
+
+namespace System.Runtime.CompilerServices
+{
+	[AttributeUsage(AttributeTargets.All, AllowMultiple = true, Inherited = false)]
+	internal sealed class CompilerFeatureRequiredAttribute : System.Attribute
+	{
+		public const string RefStructs = "RefStructs";
+		
+		public const string RequiredMembers = "RequiredMembers";
+		
+		public string FeatureName { get; }
+		
+		public bool IsOptional { get; set; }
+	}
+	
+	[AttributeUsage(AttributeTargets.Parameter, AllowMultiple = false, Inherited = false)]
+	internal sealed class CallerArgumentExpressionAttribute : System.Attribute
+	{
+		public string ParameterName { get; }
+	}
+}
