@@ -6,25 +6,26 @@ namespace Moon
 {
 	public static class CrossSceneReference
 	{
-		private static readonly Dictionary<CrossSceneReferenceId, UnityEngine.Object> s_loadedCrossSceneObjects;
+		private static readonly Dictionary<CrossSceneReferenceId, UnityEngine.Object> s_loadedCrossSceneObjects = new Dictionary<CrossSceneReferenceId, UnityEngine.Object>(CrossSceneReferenceId.CrossSceneReferenceIdComparer);
 		
 		public static void AddCrossSceneObject(CrossSceneReferenceId referenceId, UnityEngine.Object crossSceneObject)
 		{
+			s_loadedCrossSceneObjects[referenceId] = crossSceneObject;
 		}
 		
 		public static void RemoveCrossSceneObject(CrossSceneReferenceId referenceId)
 		{
+			s_loadedCrossSceneObjects.Remove(referenceId);
 		}
 		
 		public static bool TryGetCrossSceneReference(CrossSceneReferenceId referenceId, out UnityEngine.Object crossSceneObject)
 		{
-			crossSceneObject = null;
-			return false;
+			return s_loadedCrossSceneObjects.TryGetValue(referenceId, out crossSceneObject);
 		}
 		
 		public static bool IsObjectWithGuidLoaded(CrossSceneReferenceId referenceId)
 		{
-			return false;
+			return s_loadedCrossSceneObjects.ContainsKey(referenceId);
 		}
 	}
 	
@@ -91,55 +92,60 @@ namespace Moon
 		[SerializeField]
 		private int m_objectId;
 		
-		private static readonly System.Collections.Generic.IEqualityComparer<CrossSceneReferenceId> CrossSceneReferenceIdComparerInstance;
+		private static readonly System.Collections.Generic.IEqualityComparer<CrossSceneReferenceId> CrossSceneReferenceIdComparerInstance = new CrossSceneReferenceIdEqualityComparer();
 		
 		public int ObjectId => m_objectId;
 		
 		public bool IsFromSameScene(CrossSceneReferenceId other)
 		{
-			return false;
+			return m_sceneGuidA == other.m_sceneGuidA && m_sceneGuidB == other.m_sceneGuidB && m_sceneGuidC == other.m_sceneGuidC && m_sceneGuidD == other.m_sceneGuidD;
 		}
 		
 		public CrossSceneReferenceId(string sceneGuidString, int objectId)
 		{
 			this = default(CrossSceneReferenceId);
+			m_sceneGuidA = Convert.ToInt32(sceneGuidString.Substring(0, 8), 16);
+			m_sceneGuidB = Convert.ToInt32(sceneGuidString.Substring(8, 8), 16);
+			m_sceneGuidC = Convert.ToInt32(sceneGuidString.Substring(16, 8), 16);
+			m_sceneGuidD = Convert.ToInt32(sceneGuidString.Substring(24, 8), 16);
+			m_objectId = objectId;
 		}
 		
 		public bool Equals(CrossSceneReferenceId other)
 		{
-			return false;
+			return IsFromSameScene(other) && m_objectId == other.m_objectId;
 		}
 		
 		public override bool Equals(object? obj)
 		{
-			return false;
+			return obj is CrossSceneReferenceId other && Equals(other);
 		}
 		
 		public override int GetHashCode()
 		{
-			return 0;
+			return HashCode.Combine(m_sceneGuidA, m_sceneGuidB, m_sceneGuidC, m_sceneGuidD, m_objectId);
 		}
 		
 		public static bool operator ==(CrossSceneReferenceId left, CrossSceneReferenceId right)
 		{
-			return false;
+			return left.Equals(right);
 		}
 		
 		public static bool operator !=(CrossSceneReferenceId left, CrossSceneReferenceId right)
 		{
-			return false;
+			return !left.Equals(right);
 		}
 		
 		private sealed class CrossSceneReferenceIdEqualityComparer : System.Collections.Generic.IEqualityComparer<CrossSceneReferenceId>
 		{
 			public bool Equals(CrossSceneReferenceId x, CrossSceneReferenceId y)
 			{
-				return false;
+				return x.Equals(y);
 			}
 			
 			public int GetHashCode(CrossSceneReferenceId obj)
 			{
-				return 0;
+				return obj.GetHashCode();
 			}
 		}
 		
