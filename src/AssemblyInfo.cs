@@ -51,26 +51,48 @@ namespace Moon
 		
 		public void ExposeCrossSceneObjectsIfNeeded()
 		{
+			if (!m_objectsNeedToBeRemoved)
+			{
+				foreach (var exportData in ExportedObjects)
+				{
+					CrossSceneReference.AddCrossSceneObject(exportData.CrossSceneReferenceId, exportData.ObjectRef);
+				}
+				m_objectsNeedToBeRemoved = true;
+			}
 		}
 		
 		public void RefreshExposedObjects()
 		{
+			RemoveCrossSceneObjectsifNeeded();
+			ExportedObjects = new List<CrossSceneReferenceExportData>(GetComponents<CrossSceneReferenceExportData>());
+			ExposeCrossSceneObjectsIfNeeded();
 		}
 		
 		private void Awake()
 		{
+			RefreshExposedObjects();
 		}
 		
 		private void OnDestroy()
 		{
+			RemoveCrossSceneObjectsifNeeded();
 		}
 		
 		public void RemoveAllCrossSceneObjects()
 		{
+			foreach (var exportData in ExportedObjects)
+			{
+				CrossSceneReference.RemoveCrossSceneObject(exportData.CrossSceneReferenceId);
+			}
+			m_objectsNeedToBeRemoved = false;
 		}
 		
 		private void RemoveCrossSceneObjectsifNeeded()
 		{
+			if (m_objectsNeedToBeRemoved)
+			{
+				RemoveAllCrossSceneObjects();
+			}
 		}
 	}
 	
@@ -167,10 +189,12 @@ namespace Moon
 		
 		private void Awake()
 		{
+			RefreshImportedObjects();
 		}
 		
 		public void RefreshImportedObjects()
 		{
+			ImportedObjects = new List<CrossSceneReferenceImportData>(GetComponents<CrossSceneReferenceImportData>());
 		}
 	}
 	
