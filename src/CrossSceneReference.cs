@@ -63,7 +63,7 @@ namespace Moon
 		
 		public void RefreshExposedObjects()
 		{
-			RemoveCrossSceneObjectsifNeeded();
+			RemoveCrossSceneObjectsIfNeeded();
 			ExportedObjects = new List<CrossSceneReferenceExportData>(GetComponents<CrossSceneReferenceExportData>());
 			ExposeCrossSceneObjectsIfNeeded();
 		}
@@ -75,7 +75,7 @@ namespace Moon
 		
 		private void OnDestroy()
 		{
-			RemoveCrossSceneObjectsifNeeded();
+			RemoveCrossSceneObjectsIfNeeded();
 		}
 		
 		public void RemoveAllCrossSceneObjects()
@@ -87,7 +87,7 @@ namespace Moon
 			m_objectsNeedToBeRemoved = false;
 		}
 		
-		private void RemoveCrossSceneObjectsifNeeded()
+		private void RemoveCrossSceneObjectsIfNeeded()
 		{
 			if (m_objectsNeedToBeRemoved)
 			{
